@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Shared helpers.
+/// </summary>
+public static class Tools
+{
+	public static T Measure<T>(System.Action deleg, params object[] param)
+	{
+		// The cast throws if the delegate returns something that is not a T.
+		return (T)Measure(deleg, param);
+	}
+	
+	public static object Measure(System.Action deleg, params object[] param)
+	{
+		object value = deleg.DynamicInvoke(param);
+		
+		return value;
+	}
+	
+	public static ISavable GetISavable(this Component obj)
+	{
+		List<Component> l = new List<Component>();
+		l.AddRange(obj.GetComponents<Component>());
+		
+		List<ISavable> l2 = l.ConvertAll(delegate(Component c) {
+			return c as ISavable;
+		});
+		
+		ISavable s = null;
+		
+		// Returns the first component implementing ISavable in component order, or null if none
+		// does.
+		for (int i = 0; i < l2.Count && s == null; i++)
+		{
+			if (l2[i] != null)
+			{
+				s = l2[i];
+			}
+		}
+		
+		return s;
+	}
+}
