@@ -374,7 +374,7 @@ public class Character : MonoBehaviour, ISavable
         var grav = GetComponentInParent<GravitationalObject>();
         grav.GravityCenter = planet;
         grav.position = pos;
-        grav.transform.position = planet.transform.position + pos;
+        grav.transform.position = planet.transform.position + (Vector3)pos;
         grav.ReCalcRotation();
     } 
 
