@@ -89,12 +89,12 @@ public class PauseMenu : MonoBehaviour
         gameObject.SetActive( false );
     }
 
-    private void OnResumeClick()
+    public void OnResumeClick()
     {
         CloseMenu();
     }
 
-    private void OnBackToTitleClick()
+    public void OnBackToTitleClick()
     {
         eyes.CloseEyes();
         isClosing = true;

@@ -41,7 +41,7 @@ public class Title : MonoBehaviour
 				{
 					eyes.CloseEyes();
 					// Wait time equals how long the lids take to close from their current opening.
-					timer = eyes.OpenValue * eyes.LidSpeed;
+					timer = eyes.OpenValue / eyes.LidSpeed;
 					loading = true;
 				}
 			}

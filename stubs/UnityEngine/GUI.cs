@@ -79,11 +79,11 @@ namespace UnityEngine
         public int fontSize;
         public FontStyle fontStyle;
 
-        /// <summary>A fixed advance of 0.6 fontSize per character and a line height of 1.2 fontSize.</summary>
+        /// <summary>A fixed advance of 3/5 fontSize per character and a line height of 6/5 fontSize.</summary>
         public Vector2 CalcSize(GUIContent content)
         {
             string[] lines = content.text.Split('\n');
-            return new Vector2(lines.Max(l => l.Length) * fontSize * 0.6f, lines.Length * fontSize * 1.2f);
+            return new Vector2(lines.Max(l => l.Length) * fontSize * 3 / 5f, lines.Length * fontSize * 6 / 5f);
         }
     }
 
