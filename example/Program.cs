@@ -66,14 +66,15 @@ public static class Program
         }
     }
 
-    /// <summary>An active object (name, tag, position, a text or colour it shows) and its children,
+    /// <summary>An active object (name, tag, position, scale, a text or colour it shows) and its children,
     /// indented under it.</summary>
     private static void ShowObject(Transform t, string indent)
     {
         if (!t.gameObject.activeInHierarchy) return;
         string text = t.GetComponent<TextMesh>()?.text ?? t.GetComponent<Text>()?.text;
         var image = t.GetComponent<Image>();
-        Console.WriteLine("{0}{1} [{2}] at {3}{4}{5}", indent, t.name, t.tag, t.position,
+        Console.WriteLine("{0}{1} [{2}] at {3}{4}{5}{6}", indent, t.name, t.tag, t.position,
+            t.localScale == Vector3.one ? "" : " scale " + t.lossyScale,
             text == null ? "" : " text \"" + text.Replace("\n", "\\n") + "\"", image == null ? "" : " colour " + image.color);
         for (int i = 0; i < t.childCount; i++) ShowObject(t.GetChild(i), indent + "  ");
     }

@@ -156,7 +156,11 @@ public static class Scenes
         };
         saving.NewPlanets = new[] { new TextAsset("NewPlanet", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "NewPlanet.json"))) };
 
-        Make("OnlineSystem").AddComponent<OnlineSystem>();
+        var online = Make("OnlineSystem").AddComponent<OnlineSystem>();
+        online.LoadTimeMin = 10;
+        online.LoadTimeMax = 20;
+        online.LifeTimeMin = 20;
+        online.LifeTimeMax = 40;
 
         var pause = Make("PauseMenu").AddComponent<PauseMenu>();
         Make("MouseSensitivityText", pause.gameObject).AddComponent<Text>();
