@@ -136,7 +136,8 @@ public class GameTests
         Quaternion turn = cube.transform.localRotation * Quaternion.Inverse(held);
         Assert.Equal(90f, Vector3.Angle(Vector3.forward, turn * Vector3.forward), 1);
         Play.Lines("30 Hold", "1 Hold Rotate", "1 Hold", "1 Hold Rotate", "1 Hold");
-        Assert.Equal(Quaternion.identity.ToString(), cube.transform.localRotation.ToString());
+        Assert.Equal(0f, Vector3.Angle(Vector3.forward, cube.transform.localRotation * Vector3.forward), 1);
+        Assert.Equal(0f, Vector3.Angle(Vector3.up, cube.transform.localRotation * Vector3.up), 1);
 
         Play.Lines("1 Hold Mouse_X=45 Mouse_Y=8.5", "5 Hold", "1");
         Assert.Same(Play.Grav("Sign").transform, cube.transform.parent);

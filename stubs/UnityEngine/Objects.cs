@@ -54,7 +54,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object o) { return o is Object other && this == other; }
         public override int GetHashCode() { return id; }
-        public override string ToString() { return name; }
     }
 
     public sealed class GameObject : Object
