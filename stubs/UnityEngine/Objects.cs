@@ -149,8 +149,7 @@ namespace UnityEngine
             copy.name = name + "(Clone)";
             foreach (var pair in map.Where(p => p.Key is Component))
                 CopyFields(pair.Key, pair.Value, map);
-            foreach (var o in made.Where(o => o.activeInHierarchy))
-                foreach (var b in o.components.OfType<Behaviour>()) b.SendEnable();
+            foreach (var b in made.SelectMany(o => o.components.OfType<Behaviour>())) b.SendEnable();
             return copy;
         }
 

@@ -34,7 +34,7 @@ namespace UnityEngine
 
         private static List<Collider> Active()
         {
-            return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
         }
 
         /// <summary>The nearest hit within distance, leaving out any collider that holds the ray's start.</summary>
