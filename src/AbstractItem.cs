@@ -79,7 +79,7 @@ public abstract class AbstractItem : MonoBehaviour, ISavable {
 		// The GravObj sits half the height lower. For example, Height 2 at r 10 puts it at r 9,
 		// and the item's local y of 1 restores its centre.
 		newObj.position.r -= Height/2;
-		newObj.transform.rotation = Quaternion.LookRotation(Quaternion.AngleAxis(newObj.position.theta, Vector3.right) * Vector3.forward, newObj.position);
+		newObj.transform.rotation = Quaternion.LookRotation(Quaternion.AngleAxis(newObj.position.phi * Mathf.Rad2Deg, Vector3.up) * Quaternion.AngleAxis(newObj.position.theta * Mathf.Rad2Deg, Vector3.right) * Vector3.forward, newObj.position);
 		newObj.transform.position = newObj.position;
 		transform.parent = newObj.transform;
 		transform.localPosition = new Vector3(0, Height/2, 0);

@@ -85,12 +85,12 @@ public class GravitationalObject : MonoBehaviour, ISavable
     public void ReCalcRotation()
     {
         // lastPosition is set to position first, so Update places the object without applying a
-        // turning step. The rotation is then set outright from theta.
+        // turning step. The rotation is then set outright from theta and phi.
         lastPosition = position;
         Update();
 
         transform.rotation = Quaternion.LookRotation(
-            Quaternion.AngleAxis(position.theta, Vector3.right) * Vector3.forward, 
+            Quaternion.AngleAxis(position.phi * Mathf.Rad2Deg, Vector3.up) * Quaternion.AngleAxis(position.theta * Mathf.Rad2Deg, Vector3.right) * Vector3.forward, 
             (Vector3)position
         );
 

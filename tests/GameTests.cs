@@ -146,6 +146,7 @@ public class GameTests
         var grav = cube.GetComponentInParent<GravitationalObject>();
         Assert.Equal("DummyCube - GravObj", grav.name);
         Assert.True(grav.IsOnGround);
+        Assert.Equal(0f, Vector3.Angle(grav.transform.position - grav.GravityCenter.transform.position, grav.transform.rotation * Vector3.up), 1);
     }
 
     [Fact]
@@ -329,5 +330,9 @@ public class GameTests
         Assert.Same(planet, grav.GravityCenter);
         Assert.Equal(new Vector3(300, 50, 0).ToString(), grav.transform.position.ToString());
         Assert.Equal(0f, Vector3.Angle(Vector3.up, grav.transform.rotation * Vector3.up), 1);
+
+        Play.Find<Character>().Teleport(planet, new Vector3Polar(50, 0.5f, 1f));
+        Play.Lines("10");
+        Assert.Equal(0f, Vector3.Angle(grav.transform.position - planet.transform.position, grav.transform.rotation * Vector3.up), 1);
     }
 }
