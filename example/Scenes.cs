@@ -126,7 +126,6 @@ public static class Scenes
         for (int i = 0; i < images.Length; i++)
         {
             images[i] = Make(i == 0 ? "StudioLogo" : "GameLogo", canvas).AddComponent<Image>();
-            images[i].color = new Color(1, 1, 1, 0);
         }
         Make("ScreenColorFader").AddComponent<ScreenColorFader>().Images = images;
     }

@@ -75,12 +75,16 @@ public abstract class AbstractItem : MonoBehaviour, ISavable {
 		GameObject go = (GameObject) Instantiate(GravObj);
 		go.name = string.Format("{0} - GravObj", Name);
 		GravitationalObject newObj = go.GetComponent<GravitationalObject>();
-		newObj.position = transform.position;
+		// The position is kept relative to the nearest planet, which need not be at the origin.
+		newObj.transform.position = transform.position;
+		newObj.ScanForPlanet();
+		Vector3 center = newObj.GravityCenter != null ? newObj.GravityCenter.transform.position : Vector3.zero;
+		newObj.position = transform.position - center;
 		// The GravObj sits half the height lower. For example, Height 2 at r 10 puts it at r 9,
 		// and the item's local y of 1 restores its centre.
 		newObj.position.r -= Height/2;
 		newObj.transform.rotation = Quaternion.LookRotation(Quaternion.AngleAxis(newObj.position.phi * Mathf.Rad2Deg, Vector3.up) * Quaternion.AngleAxis(newObj.position.theta * Mathf.Rad2Deg, Vector3.right) * Vector3.forward, newObj.position);
-		newObj.transform.position = newObj.position;
+		newObj.transform.position = center + (Vector3)newObj.position;
 		transform.parent = newObj.transform;
 		transform.localPosition = new Vector3(0, Height/2, 0);
 		foreach (Behaviour comp in GetComponents<Behaviour>()) {
@@ -97,10 +101,10 @@ public abstract class AbstractItem : MonoBehaviour, ISavable {
 			collidingItem = coll.GetComponent<AbstractItem>();
 			GravitationalObject attachedObj = coll.GetComponentInParent<GravitationalObject>();
 			GravitationalObject thisObj = GetComponentInParent<GravitationalObject>();
-			// Both items get this event. The lower-or-equal radius and the smaller instance ID
-			// pick exactly one of the pair to attach, so two touching items never parent to each
-			// other.
-			if (!IsHolded && !collidingItem.IsHolded && attachedObj.position.r <= thisObj.position.r && attachedObj.GetInstanceID() < thisObj.GetInstanceID()) {
+			// Both items get this event. The lower radius, or on equal radii the smaller instance
+			// ID, picks exactly one of the pair to attach, so two touching items never parent to
+			// each other.
+			if (!IsHolded && !collidingItem.IsHolded && (attachedObj.position.r < thisObj.position.r || attachedObj.position.r == thisObj.position.r && attachedObj.GetInstanceID() < thisObj.GetInstanceID())) {
 				ReleaseFromGravObj();
 				AttachToItem(collidingItem);
 			}

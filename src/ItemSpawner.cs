@@ -52,9 +52,7 @@ public class ItemSpawner : MonoBehaviour
         var item = obj.GetComponentInChildren<AbstractItem>();
         item.transform.localRotation = Random.rotation;
         grav.position = vec;
-        // The world position is set without the planet's offset, which is only correct for a
-        // planet at the origin.
-        grav.transform.position = vec;
+        grav.transform.position = transform.position + (Vector3)vec;
         item.Reset();
         item.RandomizeParameters();
     }

@@ -44,6 +44,7 @@ public class ScreenColorFader : MonoBehaviour
 
 		cam = Camera.main;
 		cam.backgroundColor = StartColor;
+		HideImages();
 	}
 
 	#endregion

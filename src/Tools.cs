@@ -6,13 +6,13 @@ using System.Collections.Generic;
 /// </summary>
 public static class Tools
 {
-	public static T Measure<T>(System.Action deleg, params object[] param)
+	public static T Measure<T>(System.Delegate deleg, params object[] param)
 	{
 		// The cast throws if the delegate returns something that is not a T.
 		return (T)Measure(deleg, param);
 	}
 	
-	public static object Measure(System.Action deleg, params object[] param)
+	public static object Measure(System.Delegate deleg, params object[] param)
 	{
 		object value = deleg.DynamicInvoke(param);
 		

@@ -22,6 +22,7 @@ public class GameTests
         Play.Start("splash");
         Play.Lines("30");
         Assert.InRange(Camera.main.backgroundColor.r, 0.4f, 0.6f);
+        Assert.All(Object.FindObjectsOfType<UnityEngine.UI.Image>(), image => Assert.Equal(0f, image.color.a));
 
         Play.Lines("1 Use", "200");
 
@@ -223,6 +224,8 @@ public class GameTests
     public void ItemsFallFromTheSky()
     {
         StartGame();
+        var far = (Planet)Play.Find<SavingSystem>().CreateObject("_PLANET", null);
+        far.transform.position = new Vector3(300, 0, 0);
         int items = Object.FindObjectsOfType<AbstractItem>().Length;
 
         Play.Lines("1300");
@@ -232,6 +235,8 @@ public class GameTests
 
         Play.Lines("2000");
         Assert.True(fallen[0].IsOnGround);
+        Assert.Contains(fallen, g => g.GravityCenter == far);
+        Assert.All(fallen, g => Assert.Equal(50f, (g.transform.position - g.GravityCenter.transform.position).magnitude, 0));
     }
 
     [Fact]

@@ -44,20 +44,32 @@ public class RuleTests
     }
 
     [Fact]
-    public void OfTwoTouchingItemsOnlyTheHigherLaterOneAttachesToTheOther()
+    public void OfTwoTouchingItemsOnlyTheHigherOneAttachesToTheOther()
     {
-        Play.Start("game");
-        Play.Lines("2");
-        var cube = Play.Find<DummyCube>();
-        var sign = Play.Find<Sign>();
-        var signGrav = sign.GetComponentInParent<GravitationalObject>();
-        signGrav.position = Play.Grav("DummyCube").position;
-        signGrav.position.r += 0.5f;
+        void Stack<TLow, THigh>() where TLow : AbstractItem where THigh : AbstractItem
+        {
+            Play.Start("game");
+            Play.Lines("2");
+            var low = Play.Find<TLow>();
+            var high = Play.Find<THigh>();
+            var highGrav = high.GetComponentInParent<GravitationalObject>();
+            highGrav.position = low.GetComponentInParent<GravitationalObject>().position;
+            highGrav.position.r += 0.5f;
 
-        Play.Lines("2");
+            Play.Lines("2");
 
-        Assert.Same(cube.transform.parent, sign.transform.parent);
-        Assert.Equal("DummyCube - GravObj", cube.transform.parent.name);
+            Assert.Same(low.transform.parent, high.transform.parent);
+            Assert.Equal(typeof(TLow).Name + " - GravObj", low.transform.parent.name);
+        }
+
+        Stack<DummyCube, Sign>();
+        Stack<Sign, DummyCube>();
+    }
+
+    [Fact]
+    public void MeasureReturnsWhatTheDelegateReturns()
+    {
+        Assert.Equal(2.5f, Tools.Measure<float>(new System.Func<float, float>(x => x * 2), 1.25f));
     }
 
     [Fact]
