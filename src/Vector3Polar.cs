@@ -66,20 +66,19 @@ public struct Vector3Polar
 
     private static float Mod(float f, float mod)
     {
-        float num1 = f;
         // Steps one full turn at a time into [0, mod), so the cost grows with how many turns away
         // f is. Example: Mod(-0.5, 2π) gives 2π - 0.5 ≈ 5.78.
-        for (; (double)num1 >= (double)mod; num1 -= mod)
-            ;
-        for (; (double)num1 < 0.0; num1 += mod)
-            ;
-        return num1;
+        while (f >= mod)
+            f -= mod;
+        while (f < 0.0f)
+            f += mod;
+        return f;
     }
 
     public override string ToString()
     {
-        // 57.29578 is 180/π, so the angles print in degrees.
-        return string.Format("({0:0.0}, {1:0.0}°, {2:0.0}°)", r, 57.29578f * theta, 57.29578f * phi);
+        // The angles print in degrees.
+        return string.Format("({0:0.0}, {1:0.0}°, {2:0.0}°)", r, Mathf.Rad2Deg * theta, Mathf.Rad2Deg * phi);
     }
 
     public override bool Equals(object obj)
@@ -102,7 +101,7 @@ public struct Vector3Polar
     {
         float magnitude = vec.magnitude;
         // For a zero vector, y / magnitude is NaN, so theta is NaN and calcable turns it into 0.
-        float theta = Mathf.Acos((float)(vec.y / (double)magnitude));
+        float theta = Mathf.Acos(vec.y / magnitude);
         float phi = Mathf.Atan2(vec.x, vec.z);
         return new Vector3Polar(magnitude, theta, phi).calcable;
     }
@@ -134,7 +133,7 @@ public struct Vector3Polar
 
     public static bool operator ==(Vector3Polar v1, Vector3Polar v2)
     {
-        return v1.r == (double)v2.r && v1.theta == (double)v2.theta && v1.phi == (double)v2.phi;
+        return v1.r == v2.r && v1.theta == v2.theta && v1.phi == v2.phi;
     }
 
     public static bool operator !=(Vector3Polar v1, Vector3Polar v2)
