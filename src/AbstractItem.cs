@@ -10,9 +10,7 @@ public abstract class AbstractItem : MonoBehaviour, ISavable {
 	protected bool IsAlone {
 		get {
 			if (transform.parent != null) {
-				GameObject obj = transform.parent.gameObject;
-				AbstractItem[] components = obj.GetComponentsInChildren<AbstractItem>();
-				return components.Length == 1;
+				return transform.parent.gameObject.GetComponentsInChildren<AbstractItem>().Length == 1;
 			}
 			else return true;
 		}

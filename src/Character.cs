@@ -330,8 +330,7 @@ public class Character : MonoBehaviour, ISavable
 
             if (hit.collider.gameObject.tag == "Item")
             {
-                var item = hit.collider.GetComponent<AbstractItem>();
-                return item;
+                return hit.collider.GetComponent<AbstractItem>();
             }
         }
 
@@ -362,8 +361,7 @@ public class Character : MonoBehaviour, ISavable
 
     public void Teleport(Planet planet)
     {
-        var vec = Vector3Polar.unit;
-        Teleport(planet, vec);
+        Teleport(planet, Vector3Polar.unit);
     }
     /// <summary>
     /// The GravitationalObject sits on a parent. ReCalcRotation turns it to stand upright at the

@@ -139,7 +139,6 @@ public class FPSMotor : MonoBehaviour
         var current = parent.position;
         var target = (Vector3Polar)((Vector3)parent.position + InputMoveDirection * WalkSpeed);
         target.r = current.r;
-        var diff = target - current;
-        return diff;
+        return target - current;
     }
 }

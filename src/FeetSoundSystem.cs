@@ -50,8 +50,7 @@ public class FeetSoundSystem : MonoBehaviour
     private void PlayOn(AudioSource source)
     {
         // A random pitch between PitchMin and PitchMax varies each step.
-        var pitch = Random.Range(PitchMin, PitchMax);
-        source.pitch = pitch;
+        source.pitch = Random.Range(PitchMin, PitchMax);
         source.Play();
     }
 }

@@ -38,8 +38,7 @@ public class GravitationalObject : MonoBehaviour, ISavable
             .OrderBy(o => (o.transform.position - transform.position).magnitude)
             .Select(o => o.GetComponent<Planet>());
 
-        var nearest = planets.FirstOrDefault();
-        GravityCenter = nearest;
+        GravityCenter = planets.FirstOrDefault();
     }
 
     private void InternalUpdate()

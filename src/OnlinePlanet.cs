@@ -105,8 +105,7 @@ public class OnlinePlanet : MonoBehaviour
     private GravitationalObject[] GetPlanetGravs()
     {
         GravitationalObject[] gravs = FindObjectsOfType<GravitationalObject>();
-        GravitationalObject[] planetGravs = gravs.Where( o => o.GravityCenter == planet ).ToArray();
-        return planetGravs;
+        return gravs.Where( o => o.GravityCenter == planet ).ToArray();
     }
 
     private enum AnimState

@@ -28,8 +28,7 @@ public class Planet : MonoBehaviour, ISavable
         {
             var objs = FindObjectsOfType<GravitationalObject>().Where(delegate(GravitationalObject o)
             {
-                bool result = (o.transform.position - transform.position).magnitude < OuterForceRadius;
-                return result;
+                return (o.transform.position - transform.position).magnitude < OuterForceRadius;
             });
 
             foreach ( var obj in objs )

@@ -140,8 +140,7 @@ public class SavingSystem : MonoBehaviour
         if ( PlayerPrefs.HasKey( "save" ) )
         {
             string save = PlayerPrefs.GetString( "save" );
-            Vector3 planetPos = Vector3.zero;
-            Load(save, planetPos, true);
+            Load(save, Vector3.zero, true);
         }
         else
         {

@@ -108,9 +108,7 @@ public class Sign : AbstractItem
             lines[i] = TrimLine( lines[i] );
         }
 
-        string newText = TrimLines( lines );
-
-        return newText;
+        return TrimLines( lines );
     }
 
     private string TrimLine( string line )
@@ -142,8 +140,7 @@ public class Sign : AbstractItem
 
     private Vector2 GetSize( string text )
     {
-        Vector2 output = style.CalcSize( new GUIContent( text ) );
-        return output;
+        return style.CalcSize( new GUIContent( text ) );
     }
 
     public override JSONObject Save( SavingSystem system )

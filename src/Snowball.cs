@@ -67,8 +67,7 @@ public class Snowball : AbstractItem
         if ( transform.parent != null && transform.parent.tag == "GravObj" && IsAlone )
         {
             var dir = transform.parent.position - character.transform.parent.position;
-            var dirNormalized = dir.normalized;
-            this.moveDir = dirNormalized;
+            this.moveDir = dir.normalized;
             targetSize = Size + SizeIncrease;
         }
 

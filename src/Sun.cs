@@ -103,8 +103,7 @@ public class Sun : MonoBehaviour, ISavable
 			// Maps perc in Dusk..Dawn onto 0..1; with 0.5 and 0.8, perc 0.65 gives 0.5. Dawn must
 			// exceed Dusk or the result is undefined.
 			float percTransition = (perc - DuskPercentage) / (DawnPercentage - DuskPercentage);
-			Color color = Color.Lerp(NightColor, DayColor, percTransition);
-			return color;
+			return Color.Lerp(NightColor, DayColor, percTransition);
 		}
 	}
 	#endregion

@@ -14,9 +14,7 @@ public static class Tools
 	
 	public static object Measure(System.Delegate deleg, params object[] param)
 	{
-		object value = deleg.DynamicInvoke(param);
-		
-		return value;
+		return deleg.DynamicInvoke(param);
 	}
 	
 	public static ISavable GetISavable(this Component obj)
