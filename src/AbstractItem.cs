@@ -147,9 +147,9 @@ public abstract class AbstractItem : MonoBehaviour, ISavable {
 			transform.parent = null;
 			// Collected after unparenting, so this item is excluded. Every other item on the old
 			// GravObj gets its own new one before the destroy takes effect at frame end.
-			AbstractItem[] detatchedComponents = parent.GetComponentsInChildren<AbstractItem>();
+			AbstractItem[] detachedComponents = parent.GetComponentsInChildren<AbstractItem>();
 			Destroy(parent);
-			foreach (AbstractItem item in detatchedComponents) {
+			foreach (AbstractItem item in detachedComponents) {
 				item.AttachToNewGravObj();
 			}
 		}

@@ -114,14 +114,14 @@ public class OnlineSystem : MonoBehaviour
         if ( !loadedPlanets.ContainsKey( id ) )
         {
             //Retry (x) times...
-            bool finshed = false;
-            for ( int i = 0; i < MAX_POS_TRIES && !finshed; i++ )
+            bool finished = false;
+            for ( int i = 0; i < MAX_POS_TRIES && !finished; i++ )
             {
                 Vector3 pos = GetRandomPosition();
 
                 if ( IsFarEnough( pos ) )
                 {
-                    finshed = true;
+                    finished = true;
                     data["save"].UnescapeString();
                     Planet p = savingSystem.Load( (string)data["save"], pos );
                     var onlinePlanet = p.gameObject.AddComponent<OnlinePlanet>();

@@ -13,8 +13,8 @@ public class PauseMenu : MonoBehaviour
     private ParticleSystem particles;
     private SavingSystem saveSystem;
     private Eyes eyes;
-    private Text mouseSenstivityText;
-    private Slider mouseSensitivtySlider;
+    private Text mouseSensitivityText;
+    private Slider mouseSensitivitySlider;
 
     private bool isClosing;
 
@@ -32,14 +32,14 @@ public class PauseMenu : MonoBehaviour
         charMouseLook = character.GetComponent<MouseLook>();
         saveSystem = FindObjectOfType<SavingSystem>();
         eyes = FindObjectOfType<Eyes>();
-        mouseSenstivityText = GameObject.Find( "MouseSensitivityText" ).GetComponent<Text>();
-        mouseSensitivtySlider = GameObject.Find( "MouseSensitivitySlider" ).GetComponent<Slider>();
+        mouseSensitivityText = GameObject.Find( "MouseSensitivityText" ).GetComponent<Text>();
+        mouseSensitivitySlider = GameObject.Find( "MouseSensitivitySlider" ).GetComponent<Slider>();
         float sensitivity = PlayerPrefs.GetFloat( "sens", 1.0f ) * SenstivityFactor;
         camMouseLook.sensitivityY = sensitivity;
         charMouseLook.sensitivityX = sensitivity;
-        mouseSenstivityText.text = string.Format( "Mouse Sensitivty ({0:0.0})", PlayerPrefs.GetFloat( "sens", 1.0f ) );
-        mouseSensitivtySlider.value = PlayerPrefs.GetFloat( "sens", 1.0f );
-        mouseSensitivtySlider.onValueChanged.AddListener( OnMouseSensitivityChanged );
+        mouseSensitivityText.text = string.Format( "Mouse Sensitivty ({0:0.0})", PlayerPrefs.GetFloat( "sens", 1.0f ) );
+        mouseSensitivitySlider.value = PlayerPrefs.GetFloat( "sens", 1.0f );
+        mouseSensitivitySlider.onValueChanged.AddListener( OnMouseSensitivityChanged );
 
         character.SetPause(this);
         gameObject.SetActive( false );
@@ -102,7 +102,7 @@ public class PauseMenu : MonoBehaviour
 
     private void OnMouseSensitivityChanged( float value )
     {
-        mouseSenstivityText.text = string.Format( "Mouse Sensitivty ({0:0.0})", value );
+        mouseSensitivityText.text = string.Format( "Mouse Sensitivty ({0:0.0})", value );
         float sensitivity = value * SenstivityFactor;
         camMouseLook.sensitivityY = sensitivity;
         charMouseLook.sensitivityX = sensitivity;

@@ -19,25 +19,25 @@ public static class Tools
 	
 	public static ISavable GetISavable(this Component obj)
 	{
-		List<Component> l = new List<Component>();
-		l.AddRange(obj.GetComponents<Component>());
+		List<Component> components = new List<Component>();
+		components.AddRange(obj.GetComponents<Component>());
 		
-		List<ISavable> l2 = l.ConvertAll(delegate(Component c) {
+		List<ISavable> savables = components.ConvertAll(delegate(Component c) {
 			return c as ISavable;
 		});
 		
-		ISavable s = null;
+		ISavable savable = null;
 		
 		// Returns the first component implementing ISavable in component order, or null if none
 		// does.
-		for (int i = 0; i < l2.Count && s == null; i++)
+		for (int i = 0; i < savables.Count && savable == null; i++)
 		{
-			if (l2[i] != null)
+			if (savables[i] != null)
 			{
-				s = l2[i];
+				savable = savables[i];
 			}
 		}
 		
-		return s;
+		return savable;
 	}
 }
