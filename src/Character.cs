@@ -35,7 +35,7 @@ public class Character : MonoBehaviour, ISavable
     private bool lastMouseLookEnabled = true;
 
     // Runtime comps
-    private new Camera cam;
+    private Camera cam;
     private AbstractItem holdingItem;
     private float rotateTimer;
     private MouseLook lookX;
