@@ -62,7 +62,7 @@ public class DummyCube : AbstractItem
     public override JSONObject Save( SavingSystem system )
     {
         JSONObject j = base.Save( system );
-        j["size"] = (JSONObject)Size;
+        j["size"] = Size;
         return j;
     }
 

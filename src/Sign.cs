@@ -146,7 +146,7 @@ public class Sign : AbstractItem
     public override JSONObject Save( SavingSystem system )
     {
         JSONObject j = base.Save( system );
-        j["text"] = (JSONObject)Text;
+        j["text"] = Text;
         return j;
     }
 

@@ -86,7 +86,7 @@ public class Snowball : AbstractItem
     {
         JSONObject j = base.Save( system );
 
-        j["size"] = (JSONObject)Size;
+        j["size"] = Size;
 
         return j;
     }

@@ -112,17 +112,17 @@ public class Sun : MonoBehaviour, ISavable
 	public JSONObject Save (SavingSystem system)
 	{
 		JSONObject data = JSONObject.obj;
-		data["fullcycle"] = (JSONObject)FullCycleTime;
-		data["eklcycle"] = (JSONObject)EkliptikCycleTime;
-		data["dis"] = (JSONObject)Distance;
-		data["thetadiff"] = (JSONObject)ThetaDiff;
-		data["ampl"] = (JSONObject)Amplitude;
-		data["dusk"] = (JSONObject)DuskPercentage;
-		data["dawn"] = (JSONObject)DawnPercentage;
-		data["day"] = (JSONObject)DayColor;
-		data["night"] = (JSONObject)NightColor;
-		data["time"] = (JSONObject)timer;
-		data["ekltime"] = (JSONObject)eklTimer;
+		data["fullcycle"] = FullCycleTime;
+		data["eklcycle"] = EkliptikCycleTime;
+		data["dis"] = Distance;
+		data["thetadiff"] = ThetaDiff;
+		data["ampl"] = Amplitude;
+		data["dusk"] = DuskPercentage;
+		data["dawn"] = DawnPercentage;
+		data["day"] = DayColor;
+		data["night"] = NightColor;
+		data["time"] = timer;
+		data["ekltime"] = eklTimer;
 		return data;
 	}
 	
