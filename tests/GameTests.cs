@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job, played through the example's scenes as a player types the lines.</summary>
+/// <summary>What a player does, each played through the example's scenes as the lines are typed.</summary>
 public class GameTests
 {
     private static GravitationalObject CharacterGrav

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on: polar positions, gravity, stacking and saves.</summary>
+/// <summary>The rules that play rests on: polar positions, gravity, stacking and saves.</summary>
 public class RuleTests
 {
     [Fact]
